@@ -1,6 +1,5 @@
 using System;
 using Intex.Reports;
-using ReflectionStudio.Core.Entity;
 using ReflectionStudio.Core.Events;
 using System.Data;
 using Excel = Microsoft.Office.Interop.Excel;
