@@ -63,10 +63,11 @@ namespace Tests
 
             Assert.Equal("订单跟踪" + DateTime.Now.ToString("yyyyMd") + ".xls", sheet.Name);
             Assert.Null(Cell(sheet, 2, 1));
+            Assert.Equal("20", Cell(sheet, 3, 1));
+            DataRow dr = report.dsSource.Tables["VKEK"].Rows[0];
             for (int i = 0; i < report.columns.Count; i++)
             {
-                string expected = i == 0 ? "20" : i == 10 ? "SUPA" : (string)report.columns[i];
-                Assert.Equal(expected, Cell(sheet, 3, i + 1));
+                Assert.Equal(dr[(string)report.columns[i]], Cell(sheet, 3, i + 1));
             }
             Assert.True(report.exAgent._app.Visible);
         }
