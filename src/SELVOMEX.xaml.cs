@@ -204,18 +204,25 @@ namespace WPFExcelReport
 
         private void btnEXCEL_Click(object sender, RoutedEventArgs e)
         {
-            this.m_DataX = new SELVOMEXData(this.dicParamater);
-            // A new data object is created for each export only to get its Excel agent, which is
-            // then handed to the report.
-            this.m_DataX.exAgent._app.Visible = false;
-            this.m_DataX.OracleDB = this.OracleDB;
-            this.m_DataX.proxy = this.proxy;
-            SELVOMEXReport report = new SELVOMEXReport(dicParamater);
-            // The export writes whatever the last query left in setUI, not a fresh query.
-            report.dsSource = setUI;
-            report.PrintType = "OpenExcel";
-            report.exAgent = m_DataX.exAgent;
-            report.WriteExcelReport("EXCEL");
+            try
+            {
+                this.m_DataX = new SELVOMEXData(this.dicParamater);
+                // A new data object is created for each export only to get its Excel agent, which is
+                // then handed to the report.
+                this.m_DataX.exAgent._app.Visible = false;
+                this.m_DataX.OracleDB = this.OracleDB;
+                this.m_DataX.proxy = this.proxy;
+                SELVOMEXReport report = new SELVOMEXReport(dicParamater);
+                // The export writes whatever the last query left in setUI, not a fresh query.
+                report.dsSource = setUI;
+                report.PrintType = "OpenExcel";
+                report.exAgent = m_DataX.exAgent;
+                report.WriteExcelReport("EXCEL");
+            }
+            catch (Exception ex)
+            {
+                Tracer.Error(ex.StackTrace, ex);
+            }
         }
 
         private void FROM_SHIPPING_DATE_SelectedDateChanged(object sender, SelectionChangedEventArgs e)

@@ -101,8 +101,7 @@ namespace WPFExcelReport
                     //DD大于15且LSLIEFNA列不为空时，设置该行字体颜色
                     LSLIEFNA = dr["LSLIEFNA"].ToString().Trim();
                     // DD must hold an integer; an empty or non-numeric value throws, and the catch
-                    // below then stops the loop, so later rows stay unwritten while earlier rows
-                    // keep their values.
+                    // below logs it and passes it on, so the partly written report is not shown.
                     DD = Convert.ToInt32(dr["DD"].ToString().Trim());
 
                     // The three bands do not overlap: above 15, 8 to 15, and 1 to 7, so DD 10 gets
@@ -130,6 +129,7 @@ namespace WPFExcelReport
             catch (Exception ex)
             {
                 Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
         }
 

@@ -86,15 +86,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ADaysValueThatIsNoNumberStopsTheWriting()
+        public void ADaysValueThatIsNoNumberStopsTheWritingAndExcelStaysHidden()
         {
-            Excel.Worksheet sheet = Export(new[] { "5", "SUPA" }, new[] { "x", "SUPA" }, new[] { "5", "SUPA" });
+            Assert.Throws<FormatException>(() => Export(new[] { "5", "SUPA" }, new[] { "x", "SUPA" }, new[] { "5", "SUPA" }));
 
+            Excel.Worksheet sheet = report.exAgent.WorkSheet;
             Assert.Equal("5", Cell(sheet, 3, 1));
             Assert.Equal(999900, Colour(sheet, 3));
             Assert.Null(Colour(sheet, 4));
             Assert.Null(Cell(sheet, 5, 1));
-            Assert.True(report.exAgent._app.Visible);
+            Assert.False(report.exAgent._app.Visible);
         }
     }
 }
