@@ -75,7 +75,7 @@ namespace WPFExcelReport
         #endregion
 
 
-        public void FillInExcelData(ArrayList columns, DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public void FillInExcelData(ArrayList columns, DataSet setSource, int xStart = 2, int yStart = 1)
         {
             try
             {
@@ -85,7 +85,7 @@ namespace WPFExcelReport
                 int DD = 0;
 
                 // The source data set must contain a table named VKEK.
-                DataTable sourceTable = setSoruce.Tables["VKEK"];
+                DataTable sourceTable = setSource.Tables["VKEK"];
                 foreach (DataRow dr in sourceTable.Rows)
                 {
                     intColStart = yStart;
