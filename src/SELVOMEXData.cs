@@ -32,11 +32,11 @@ namespace WPFExcelReport
         /// <summary>
 		/// Usage:			获取VKEK信息
 		/// </summary>
-		/// <param name="dwABPOS">查询条件</param>
+		/// <param name="dwUI">查询条件</param>
 		/// <returns>DataSet</returns>
-		public DataSet GetVKEK(DataRow dwABPOS)
+		public DataSet GetVKEK(DataRow dwUI)
         {
-            // Every filter value in dwABPOS must be set. The text filters use "AAA" to mean "no
+            // Every filter value in dwUI must be set. The text filters use "AAA" to mean "no
             // filter", and the date filters need an eight-digit yyyyMMdd number at each end, or
             // the SQL below is left with an empty comparison and fails.
             DataSet resultDs;
@@ -44,20 +44,20 @@ namespace WPFExcelReport
             string tb1 = "VKEK";
             // Text filters are spliced into the SQL as quoted literals, so SqlText doubles each
             // single quote to keep a value such as O'Neil inside its literal.
-            string as_pi = SqlText(dwABPOS["PI"].ToString().Trim());
-            string as_art = SqlText(dwABPOS["ARTICLE"].ToString().Trim());
-            string as_sup = SqlText(dwABPOS["SUP"].ToString().Trim());
-            string as_cust = SqlText(dwABPOS["KUNDNR"].ToString().Trim());
-            string as_neuben = SqlText(dwABPOS["NEUBEN"].ToString().Trim());
-            string as_sachbe = SqlText(dwABPOS["SACHBE"].ToString().Trim());
+            string as_pi = SqlText(dwUI["PI"].ToString().Trim());
+            string as_art = SqlText(dwUI["ARTICLE"].ToString().Trim());
+            string as_sup = SqlText(dwUI["SUP"].ToString().Trim());
+            string as_cust = SqlText(dwUI["KUNDNR"].ToString().Trim());
+            string as_neuben = SqlText(dwUI["NEUBEN"].ToString().Trim());
+            string as_sachbe = SqlText(dwUI["SACHBE"].ToString().Trim());
             // Date filters are spliced in unquoted as numbers, so SqlDigits keeps only the digits;
             // an input of "2024-01-05" becomes 20240105.
-            string as_fromdate = SqlDigits(dwABPOS["FROMDATE"].ToString().Trim());
-            string as_enddate = SqlDigits(dwABPOS["ENDDATE"].ToString().Trim());
-            string as_fromdndate = SqlDigits(dwABPOS["FROMDNDATE"].ToString().Trim());
-            string as_enddndate = SqlDigits(dwABPOS["ENDDNDATE"].ToString().Trim());
-            string as_fromekdate = SqlDigits(dwABPOS["FROMEKDATE"].ToString().Trim());
-            string as_endekdate = SqlDigits(dwABPOS["ENDEKDATE"].ToString().Trim());
+            string as_fromdate = SqlDigits(dwUI["FROMDATE"].ToString().Trim());
+            string as_enddate = SqlDigits(dwUI["ENDDATE"].ToString().Trim());
+            string as_fromdndate = SqlDigits(dwUI["FROMDNDATE"].ToString().Trim());
+            string as_enddndate = SqlDigits(dwUI["ENDDNDATE"].ToString().Trim());
+            string as_fromekdate = SqlDigits(dwUI["FROMEKDATE"].ToString().Trim());
+            string as_endekdate = SqlDigits(dwUI["ENDEKDATE"].ToString().Trim());
 
             try
             {
