@@ -194,7 +194,7 @@ namespace WPFExcelReport
                 setUI.Merge(cd);
 
                 // The grid binds to the "VKEK" table; after a failed query it stays empty or null.
-                MasterDg.DataContext = (DataTable)setUI.Tables["VKEK"];
+                MasterDg.DataContext = setUI.Tables["VKEK"];
             }
             catch (Exception ex)
             {
