@@ -111,7 +111,6 @@ namespace WPFExcelReport
             try
             {
                 //设定参数
-                DataSet cd = new DataSet();
                 //  调用后台函数去取资料
                 setUI.Clear();
                 // Clears the previous result so that Merge below does not append rows to the last
@@ -189,9 +188,7 @@ namespace WPFExcelReport
                 dwUI["ENDDNDATE"] = enddndate;
                 dwUI["FROMEKDATE"] = fromekdate;
                 dwUI["ENDEKDATE"] = endekdate;
-                cd = m_Data.BuildSELVOMEXData(dwUI);
-
-                setUI.Merge(cd);
+                setUI.Merge(m_Data.BuildSELVOMEXData(dwUI));
 
                 // The grid binds to the "VKEK" table; after a failed query it stays empty or null.
                 MasterDg.DataContext = setUI.Tables["VKEK"];

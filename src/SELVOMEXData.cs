@@ -185,11 +185,9 @@ namespace WPFExcelReport
         public DataSet BuildSELVOMEXData(DataRow dwUI)
         {
             DataSet ds = new DataSet();
-            DataSet cd = new DataSet();
             try
             {
-                cd = GetVKEK(dwUI);
-                ds.Merge(cd);
+                ds.Merge(GetVKEK(dwUI));
             }
             catch (Exception ex)
             {
